@@ -13,10 +13,11 @@ namespace RailwayCautionAlertApp.UI.Pages.Account
         }
 
         /// <summary>
-        /// SnkLogout calls this after signing out. The body is empty, so nothing more happens here.
+        /// SnkLogout calls this after signing out; the user is taken to the login page.
         /// </summary>
         private void afterLogOut()
         {
+            navigationManager.NavigateTo("/login");
         }
     }
 }

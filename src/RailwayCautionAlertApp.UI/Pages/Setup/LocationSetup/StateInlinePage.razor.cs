@@ -90,13 +90,15 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.LocationSetup
             OnEdit(item);
         }
 
-        private void OnInlineSave(InlineStateModel item)
+        private async Task OnInlineSave(InlineStateModel item)
         {
-            editContext.Validate();
+            if (editContext.Validate())
+                await HandleValidSubmit();
         }
 
         private async Task HandleValidSubmit()
         {
+            await OnSubmitAsync();
         }
     }
 
