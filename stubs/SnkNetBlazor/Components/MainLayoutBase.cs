@@ -4,7 +4,7 @@ using SnkNetBlazor.Services;
 
 namespace SnkNetBlazor.Components;
 
-public abstract class MainLayoutBase : LayoutComponentBase
+public abstract class MainLayoutBase : LayoutComponentBase, IDisposable
 {
     [Inject] protected AuthService authService { get; set; }
     [Inject] protected IApplicationService applicationService { get; set; }
@@ -14,6 +14,7 @@ public abstract class MainLayoutBase : LayoutComponentBase
 
     protected override async Task OnInitializedAsync()
     {
+        authService.Changed += OnAuthChanged;
         await authService.RestoreAsync();
         await applicationService.BindParamTypesAsync();
         await applicationService.BindAuthParamsAsync();
@@ -23,4 +24,8 @@ public abstract class MainLayoutBase : LayoutComponentBase
     }
 
     protected virtual void AfterLoaded() { }
+
+    void OnAuthChanged() => InvokeAsync(StateHasChanged);
+
+    public virtual void Dispose() => authService.Changed -= OnAuthChanged;
 }

@@ -34,6 +34,8 @@ public class AuthService
     const string StorageKey = "snk-user";
     public static bool IsAuth { get; private set; }
     public static UserAuthInfo UserInfo { get; private set; } = new();
+    /// <summary>Raised on sign-out, so the layout can drop the signed-in frame.</summary>
+    public event Action Changed;
 
     readonly IJSRuntime jsRuntime;
     readonly IApplicationService applicationService;
@@ -68,6 +70,7 @@ public class AuthService
         SetUser(new UserAuthInfo());
         await jsRuntime.InvokeVoidAsync("localStorage.removeItem", StorageKey);
         applicationService.OnLogOut();
+        Changed?.Invoke();
     }
 
     static void SetUser(UserAuthInfo user)
