@@ -3,6 +3,7 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.Components.Forms;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
@@ -20,11 +21,12 @@ namespace RailwayCautionAlertApp.Tests;
 
 public abstract class PageTest : BunitContext
 {
-    protected static readonly ApiServer Server = new();
-    protected readonly HttpClient client = Server.CreateClient();
+    protected readonly ApiServer Server = new();
+    protected readonly HttpClient client;
 
     protected PageTest()
     {
+        client = Server.CreateClient();
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddSingleton(client);
         Services.AddSnkNetBlazor();
@@ -84,7 +86,9 @@ public abstract class PageTest : BunitContext
     protected static void ClickInRow(IRenderedComponent<App> cut, string rowText, string text)
         => Act(cut, () => Row(cut, rowText).QuerySelectorAll("button").First(x => x.TextContent.Trim() == text).ClickAsync(new()));
 
-    protected static void Submit(IRenderedComponent<App> cut) => Act(cut, () => cut.Find("form").SubmitAsync());
+    /// <summary>Submits the first form, or the one in the modal of that id.</summary>
+    protected static void Submit(IRenderedComponent<App> cut, string modal = null)
+        => Act(cut, () => cut.Find(modal == null ? "form" : $"#{modal} form").SubmitAsync());
 
     /// <summary>
     /// Finds an element and raises its event in one step on the renderer's thread, so no render comes
@@ -100,23 +104,78 @@ public abstract class PageTest : BunitContext
         => cut.FindAll("tr").First(x => x.TextContent.Contains(text));
 
     /// <summary>Saves a setup row (Code generated) through the API and answers its Id.</summary>
-    protected static async Task<string> SaveSetupAsync(int paramTypeId, string name, string refIdInfo = "{}")
+    protected async Task<string> SaveSetupAsync(int paramTypeId, string name, string refIdInfo = "{}")
         => (await ApiAsync("api/setupparam/save", new { Id = 0, ParamTypeId = paramTypeId, Code = "~R~K~", Name = name, IsActive = true, RefIdInfo = refIdInfo }))!["Id"]!.ToString();
 
-    static HttpClient admin;
+    HttpClient admin;
 
-    /// <summary>Posts to the API as the administrator and answers the Result.</summary>
-    protected static async Task<JsonNode> ApiAsync(string url, object body)
+    /// <summary>Posts to the API as the administrator and answers the Result; an error answer fails the test.</summary>
+    protected async Task<JsonNode> ApiAsync(string url, object body)
     {
         if (admin == null)
         {
             var signIn = Server.CreateClient();
-            var answer = await signIn.PostAsJsonAsync("api/Account/login", new LoginModel { UserName = "admin", Password = "Admin@123" });
-            signIn.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", JsonNode.Parse(await answer.Content.ReadAsStringAsync())!["Result"]!["Token"]!.ToString());
+            var login = await signIn.PostAsJsonAsync("api/Account/login", new LoginModel { UserName = "admin", Password = "Admin@123" });
+            signIn.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", JsonNode.Parse(await login.Content.ReadAsStringAsync())!["Result"]!["Token"]!.ToString());
             admin = signIn;
         }
         var response = await admin.PostAsJsonAsync(url, body);
-        return JsonNode.Parse(await response.Content.ReadAsStringAsync())!["Result"];
+        var answer = JsonNode.Parse(await response.Content.ReadAsStringAsync())!;
+        Assert.False((bool)answer["IsError"]!, answer["ErrorMessage"]?.ToString());
+        return answer["Result"];
     }
 
+    /// <summary>Saves a row named "<paramref name="code"/> Jn" and answers its Id.</summary>
+    protected async Task<long> Save(int typeId, string code, object refIds = null, object primary = null, string api = "setupparam")
+        => (long)(await ApiAsync($"api/{api}/save", new
+        {
+            Id = 0, ParamTypeId = typeId, Code = code, Name = code + " Jn",
+            RefIdInfo = Json(refIds), PrimaryInfo = Json(primary),
+        }))!["Id"]!;
+
+    static string Json(object value) => System.Text.Json.JsonSerializer.Serialize(value ?? new { });
+
+    protected Task<long> Station(string code) => Save(4, code);
+
+    /// <summary>The rows of a table's list API under a condition.</summary>
+    protected async Task<JsonArray> List(string api, string condition)
+        => (JsonArray)(await ApiAsync($"api/{api}/list", new BindDataParam { Condition = condition }))!;
+
+    /// <summary>The Fileupload of the page's first file control takes a text file and waits until it is uploaded.</summary>
+    protected static void Upload(IRenderedComponent<App> cut, string text, string name = "x.csv")
+    {
+        cut.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText(text, name));
+        WaitFor(cut, name + "</a>");
+    }
+
+    /// <summary>Opens a URL and waits until the page shows <paramref name="text"/> and its render turn is over.</summary>
+    protected IRenderedComponent<App> OpenPage(string url, string text = "Add New")
+    {
+        var cut = Open(url);
+        WaitFor(cut, text);
+        cut.InvokeAsync(() => { }).GetAwaiter().GetResult(); // lets the page's first-render work finish
+        return cut;
+    }
+
+    /// <summary>Ticks the check box or radio button labelled <paramref name="label"/> once it is shown.</summary>
+    protected static void Tick(IRenderedComponent<App> cut, string label)
+        => cut.WaitForAssertion(() => Field(cut, label).Change(true), TimeSpan.FromSeconds(10));
+
+    protected static void Toast(IRenderedComponent<App> cut, string text)
+        => cut.WaitForAssertion(() => Assert.Contains(cut.FindAll(".toast-body"), x => x.TextContent == text), TimeSpan.FromSeconds(10));
+
+    /// <summary>The cell texts of the grid row that holds <paramref name="text"/>.</summary>
+    protected static string[] RowOf(IRenderedComponent<App> cut, string text)
+    {
+        string[] cells = null;
+        cut.WaitForAssertion(() => cells = cut.FindAll("tbody tr").Single(x => x.TextContent.Contains(text))
+            .QuerySelectorAll("td").Select(x => x.TextContent.Trim()).ToArray(), TimeSpan.FromSeconds(10));
+        return cells;
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        base.Dispose(disposing);
+        Server.Dispose();
+    }
 }

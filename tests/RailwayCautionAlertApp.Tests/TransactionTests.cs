@@ -4,7 +4,7 @@ namespace RailwayCautionAlertApp.Tests;
 public class TransactionTests : PageTest
 {
     /// <summary>Makes a pending LOGVERIFICATION row whose ID and customer are <paramref name="id"/>; answers its row Id.</summary>
-    static async Task<string> PendingAsync(string id) => (await ApiAsync("api/transactionparam/save", new { Id = 0, ParamTypeId = 18, Code = "~T~", Name = id, StatusId = 0,
+    async Task<string> PendingAsync(string id) => (await ApiAsync("api/transactionparam/save", new { Id = 0, ParamTypeId = 18, Code = "~T~", Name = id, StatusId = 0,
         PrimaryInfo = $"{{\"ID\":\"{id}\",\"Customer Name\":\"{id}\",\"CR Number\":\"CR-9\",\"Finance\":{{\"Credit Limit\":\"5{id[^4..]}\",\"Terms\":\"30 days\"}},\"Bank Info\":{{\"Bank Name\":\"First Bank\"}}}}" }))!["Id"]!.ToString();
 
     [Fact]
