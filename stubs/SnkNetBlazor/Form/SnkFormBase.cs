@@ -127,15 +127,9 @@ public abstract class SnkFormBase<TView, TModel> : ComponentBase, IDisposable wh
         StateHasChanged();
     }
 
+    /// <summary>The row's JSON values; grid rows, and rows passed through SetAdditionalData, hold them in AdditionalData.</summary>
     static JsonObject RowData(TView item)
-    {
-        if (typeof(TView).GetProperty("AdditionalData")?.GetValue(item) is JsonObject data && data.Count > 0)
-            return data;
-        data = new JsonObject();
-        foreach (var column in new[] { "PrimaryInfo", "RefIdInfo" })
-            SetAdditionalInfo.Merge(data, typeof(TView).GetProperty(column)?.GetValue(item) as string);
-        return data;
-    }
+        => typeof(TView).GetProperty("AdditionalData")?.GetValue(item) as JsonObject ?? new JsonObject();
 
     public async Task OnSubmitAsync()
     {
