@@ -99,16 +99,15 @@ namespace RailwayCautionAlertApp.UI
                                                     __builder2.OpenElement(36, "div");
                                                     __builder2.AddAttribute(37, "class", "b-600 fs-110 py-1");
                                                     // Takes the first letter of the first name, for
-                                                    // example "Maria" gives "M". "AD" is shown only when
-                                                    // the FirstName entry holds null; an empty string
-                                                    // would throw on [0], and a missing key throws
-                                                    // before the null check is reached.
-                                                    __builder2.AddContent(38, StaticValueService.UserInfo.AdditionalData["FirstName"]?.ToString()[0].ToString() ?? "AD");
+                                                    // example "Maria" gives "M". "AD" is shown when the
+                                                    // FirstName entry is missing, null or empty.
+                                                    var firstName = StaticValueService.UserInfo.AdditionalData["FirstName"]?.ToString();
+                                                    __builder2.AddContent(38, firstName?.Length > 0 ? firstName[0].ToString() : "AD");
                                                     // Last-name initial is written straight after the
                                                     // first, so "Maria" and "Lopez" render as "ML". A
-                                                    // null entry adds nothing, but an empty one throws
-                                                    // as above.
-                                                    __builder2.AddContent(39, StaticValueService.UserInfo.AdditionalData["LastName"]?.ToString()[0].ToString());
+                                                    // missing, null or empty entry adds nothing.
+                                                    var lastName = StaticValueService.UserInfo.AdditionalData["LastName"]?.ToString();
+                                                    __builder2.AddContent(39, lastName?.Length > 0 ? lastName[0].ToString() : null);
                                                     __builder2.CloseElement();
                                                 }
                                                 __builder2.CloseElement();

@@ -39,6 +39,23 @@ public class AccountTests : PageTest
     }
 
     [Fact]
+    public void Login_ServerDown_ShowsTheErrorAndHidesTheOverlay()
+    {
+        foreach (var url in new[] { "/login", "/logincopy" })
+        {
+            var cut = Open(url);
+            WaitFor(cut, "LOGIN");
+            Server.Dispose();
+            Enter(cut, "User Name", "admin");
+            Enter(cut, "Password", "Admin@123");
+            Submit(cut);
+            cut.WaitForAssertion(() => Assert.NotEmpty(cut.FindAll(".toast-body")));
+            Assert.Empty(cut.FindAll(".spinner-border"));
+            Assert.False(AuthService.IsAuth);
+        }
+    }
+
+    [Fact]
     public async Task LoginCopyAndLogout_SignOut()
     {
         await SignInAsync();
@@ -81,11 +98,12 @@ public class AccountTests : PageTest
         var role = await ApiAsync("api/basicparam/save", new { Id = 0, ParamTypeId = 15, Code = Unique("RL"), Name = "Clerk", PrimaryInfo = "{\"MenuList\":[]}" });
         var user = Unique("clerk");
         await ApiAsync("api/personparam/customsave", new { Id = 0, ParamTypeId = 14, Code = "~R~K~", Name = "Clerk " + user, IsActive = true,
-            PrimaryInfo = $"{{\"UserName\":\"{user}\",\"Password\":\"Clerk@123\",\"RoleIds\":[{role!["Id"]}]}}", RefIdInfo = "{}" });
+            PrimaryInfo = $"{{\"FirstName\":\"\",\"LastName\":\"\",\"UserName\":\"{user}\",\"Password\":\"Clerk@123\",\"RoleIds\":[{role!["Id"]}]}}", RefIdInfo = "{}" });
         await SignInAsync(user, "Clerk@123");
 
         var cut = Open("/setup");
         WaitFor(cut, $"Hi Clerk {user}!");
+        Assert.Equal("AD", cut.Find(".fs-110").TextContent);
         Assert.Empty(cut.FindAll("a[href=dashboard], a[href=setup], a[href=employee]"));
 
         cut = Open("/employee");

@@ -126,29 +126,37 @@ public class Login : ComponentBase
     async Task OnLoginAsync(LoginModel model)
     {
         loadingService.Show();
-        var resposne = await Http.PostAsJsonAsync("api/Account/login", model);
-        // Throws for a non-success status, so only 2xx bodies are deserialized.
-        resposne.EnsureSuccessStatusCode();
-
-        var result = await resposne.Content.ReadFromJsonAsync<ServerResponse<ViewUser>>();
-
-        // A failed sign-in arrives as IsError true in a normal response, which leads to the error
-        // message.
-        if (!result!.IsError!)
+        try
         {
-            load = false;
-            // Hides the form at once so a second submit can't start during LoginAsync.
-            StateHasChanged();
+            var resposne = await Http.PostAsJsonAsync("api/Account/login", model);
+            // Throws for a non-success status, so only 2xx bodies are deserialized.
+            resposne.EnsureSuccessStatusCode();
 
-            var user = new UserAuthInfo();
-            // Maps the server's ViewUser onto the UserAuthInfo that AuthService keeps as the
-            // current user.
-            CopyObjects.CopyTo(result.Result!, user);
-            await authService.LoginAsync(user);
+            var result = await resposne.Content.ReadFromJsonAsync<ServerResponse<ViewUser>>();
+
+            // A failed sign-in arrives as IsError true in a normal response, which leads to the error
+            // message.
+            if (!result!.IsError!)
+            {
+                load = false;
+                // Hides the form at once so a second submit can't start during LoginAsync.
+                StateHasChanged();
+
+                var user = new UserAuthInfo();
+                // Maps the server's ViewUser onto the UserAuthInfo that AuthService keeps as the
+                // current user.
+                CopyObjects.CopyTo(result.Result!, user);
+                await authService.LoginAsync(user);
+            }
+            else
+            {
+                notificationService.ShowError("Invalid Username or Password");
+            }
         }
-        else
+        catch (Exception ex)
         {
-            notificationService.ShowError("Invalid Username or Password");
+            // A failed request or a non-success status is shown, and the overlay still goes.
+            notificationService.ShowError(ex.Message);
         }
         loadingService.Hide();
     }

@@ -133,29 +133,37 @@ public class Login___Copy : ComponentBase
     async Task OnLoginAsync(LoginModel model)
     {
         loadingService.Show();
-        var resposne = await Http.PostAsJsonAsync("api/Account/login", model);
-        // A non-success status throws here, before the body is read.
-        resposne.EnsureSuccessStatusCode();
-
-        var result = await resposne.Content.ReadFromJsonAsync<ServerResponse<ViewUser>>();
-
-        // The server can answer 200 with IsError set for bad credentials, so this flag, not the
-        // status code, separates success from failure.
-        if (!result!.IsError!)
+        try
         {
-            load = false;
-            // Re-renders with the form hidden before LoginAsync runs, so the form can't be
-            // submitted again while sign-in completes.
-            StateHasChanged();
-            var user = new UserAuthInfo();
-            // Copies the returned user fields onto a UserAuthInfo, which is the type AuthService
-            // stores as the signed-in user.
-            CopyObjects.CopyTo(result.Result!, user);
-            await authService.LoginAsync(user);
+            var resposne = await Http.PostAsJsonAsync("api/Account/login", model);
+            // A non-success status throws here, before the body is read.
+            resposne.EnsureSuccessStatusCode();
+
+            var result = await resposne.Content.ReadFromJsonAsync<ServerResponse<ViewUser>>();
+
+            // The server can answer 200 with IsError set for bad credentials, so this flag, not the
+            // status code, separates success from failure.
+            if (!result!.IsError!)
+            {
+                load = false;
+                // Re-renders with the form hidden before LoginAsync runs, so the form can't be
+                // submitted again while sign-in completes.
+                StateHasChanged();
+                var user = new UserAuthInfo();
+                // Copies the returned user fields onto a UserAuthInfo, which is the type AuthService
+                // stores as the signed-in user.
+                CopyObjects.CopyTo(result.Result!, user);
+                await authService.LoginAsync(user);
+            }
+            else
+            {
+                notificationService.ShowError("Invalid Username or Password");
+            }
         }
-        else
+        catch (Exception ex)
         {
-            notificationService.ShowError("Invalid Username or Password");
+            // A failed request or a non-success status is shown, and the overlay still goes.
+            notificationService.ShowError(ex.Message);
         }
         loadingService.Hide();
     }
