@@ -99,11 +99,18 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.PersonSetup
             };
 
 
-            await Task.WhenAll(
-                applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc").ContinueWith(res => dataSourceList["CountryId"] = res.Result),
+            try
+            {
+                await Task.WhenAll(
+                    applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc").ContinueWith(res => dataSourceList["CountryId"] = res.Result),
 
-                applicationService.GetValueTextAsync<ItemParam>("FARM", orderBy: "Name asc").ContinueWith(res => dataSourceList["FarmId"] = res.Result)
-            );
+                    applicationService.GetValueTextAsync<ItemParam>("FARM", orderBy: "Name asc").ContinueWith(res => dataSourceList["FarmId"] = res.Result)
+                );
+            }
+            catch (Exception ex)
+            {
+                notificationService.ShowError(ex.Message);
+            }
 
             StateHasChanged();
         }
