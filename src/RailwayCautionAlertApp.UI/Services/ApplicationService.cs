@@ -278,7 +278,7 @@ namespace RailwayCautionAlertApp.UI.Services
         {
             if (i < 12)
             {
-                return i.ToString("00") + " AM";
+                return (i == 0 ? 12 : i).ToString("00") + " AM";
             }
             else if (i == 12)
             {

@@ -55,9 +55,8 @@ public partial class GlobalSetupPage : SnkFormBase<ViewSetupParam, GlobalSetupMo
     protected override void AfterAddNew()
     {
         base.AfterAddNew();
-        // This checks the raw route value, not the normalised one, so only the exact segment
-        // "STATION" clears Code here.
-        if (typecode == "STATION")
+        // The route value is normalised as in DefinePage, so "station" also clears Code here.
+        if (typecode.Replace("-", "").ToUpper() == "STATION")
         {
             model.Code = "";
         }

@@ -180,8 +180,10 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.LocationSetup
         {
             // This is reached through the OnInputChange attribute on CountryId, which names it as
             // a string. Renaming it breaks that link. It lists only the states whose RefIdInfo
-            // CountryId matches the chosen country.
+            // CountryId matches the chosen country, and drops a chosen state that is not among them.
             dataSourceList["StateId"] = await applicationService.GetValueTextAsync<SetupParam>("STATE", $"RefIdInfo ->> '$.CountryId' = {model.CountryId}", false, "Name asc");
+            if (!dataSourceList["StateId"].Any(x => x.Value == model.StateId))
+                model.StateId = 0;
         }
     }
 }

@@ -120,6 +120,13 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.PersonSetup
             if (model.CountryId > 0)
             {
                 dataSourceList["StateId"] = await applicationService.GetValueTextAsync<SetupParam>("STATE", "RefIdInfo ->> '$.CountryId' = " + model.CountryId, orderBy: "Name asc");
+                // A state and city of the country chosen before are dropped.
+                if (!dataSourceList["StateId"].Any(x => x.Value == model.StateId))
+                {
+                    model.StateId = null;
+                    model.CityId = null;
+                    dataSourceList["CityId"] = new();
+                }
             }
 
             this.StateHasChanged();

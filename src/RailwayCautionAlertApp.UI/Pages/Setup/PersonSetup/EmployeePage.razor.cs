@@ -254,6 +254,7 @@ public class EmployeePage : SnkFormBase<ViewPersonParam, EmployeeModel>
         AddField<SnkTextArea<string>, string>(builder, 9, () => model.Address, model.Address, value => model.Address = value);
         AddField<SnkTextBox<string>, string>(builder, 10, () => model.PhoneNo, model.PhoneNo, value => model.PhoneNo = value);
         AddField<SnkTextBox<string>, string>(builder, 11, () => model.Email, model.Email, value => model.Email = value);
+        AddField<SnkFileUpload, List<UploadResult>>(builder, 24, () => model.UploadedFile, model.UploadedFile, value => model.UploadedFile = value);
         AddField<SnkFileUpload, List<UploadResult>>(builder, 12, () => model.UploadedSealFile, model.UploadedSealFile, value => model.UploadedSealFile = value);
         AddField<SnkFileUpload, List<UploadResult>>(builder, 13, () => model.UploadedSignatureFile, model.UploadedSignatureFile, value => model.UploadedSignatureFile = value);
         AddField<SnkCheckBox, bool>(builder, 14, () => model.IsActive, model.IsActive, value => model.IsActive = value);
@@ -281,7 +282,7 @@ public class EmployeePage : SnkFormBase<ViewPersonParam, EmployeeModel>
         where TComponent : IComponent
     {
         // The region lets every field reuse inner sequences 0 to 7. Fields are told apart only by
-        // the outer sequence (3 to 14), so two fields must never share one.
+        // the outer sequence (3 to 14, and 24), so two fields must never share one.
         builder.OpenRegion(sequence);
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", "col-lg-4");
