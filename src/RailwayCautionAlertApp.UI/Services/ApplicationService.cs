@@ -215,7 +215,7 @@ namespace RailwayCautionAlertApp.UI.Services
             var data =  (
                     await httpService
                     .PostAsync<List<T>>($"api/{url}/list", new BindDataParam { Condition = $"ParamTypeId = {paramTypeId}{condition} and IsActive = 1", PageSize = 10000, PageNumber = 1, Order = order })
-                 ).Result;
+                 )?.Result;
             if(data == null)
             {
                 data = new List<T>();
