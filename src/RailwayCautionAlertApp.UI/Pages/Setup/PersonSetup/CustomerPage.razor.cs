@@ -99,18 +99,11 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.PersonSetup
             };
 
 
-            try
-            {
-                await Task.WhenAll(
-                    applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc").ContinueWith(res => dataSourceList["CountryId"] = res.Result),
+            await Task.WhenAll(
+                applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc").ContinueWith(res => dataSourceList["CountryId"] = res.Result),
 
-                    applicationService.GetValueTextAsync<ItemParam>("FARM", orderBy: "Name asc").ContinueWith(res => dataSourceList["FarmId"] = res.Result)
-                );
-            }
-            catch (Exception ex)
-            {
-                notificationService.ShowError(ex.Message);
-            }
+                applicationService.GetValueTextAsync<ItemParam>("FARM", orderBy: "Name asc").ContinueWith(res => dataSourceList["FarmId"] = res.Result)
+            );
 
             StateHasChanged();
         }

@@ -108,28 +108,20 @@ public class EmployeePage : SnkFormBase<ViewPersonParam, EmployeeModel>
         };
 
         // The four lookups run at the same time. Each continuation replaces only its own
-        // dictionary entry, and the form is re-rendered once, after all of them complete. A failed
-        // lookup leaves its list empty and its error is shown.
-        try
-        {
-            await Task.WhenAll(
-                applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc")
-                    .ContinueWith(res => dataSourceList[nameof(model.CountryId)] = res.Result),
+        // dictionary entry, and the form is re-rendered once, after all of them complete.
+        await Task.WhenAll(
+            applicationService.GetValueTextAsync<SetupParam>("COUNTRY", orderBy: "Name asc")
+                .ContinueWith(res => dataSourceList[nameof(model.CountryId)] = res.Result),
 
-                applicationService.GetValueTextAsync<BasicParam>("ROLE", "Code not in ('SA')", orderBy: "Name asc")
-                    .ContinueWith(res => dataSourceList[nameof(model.RoleIds)] = res.Result),
+            applicationService.GetValueTextAsync<BasicParam>("ROLE", "Code not in ('SA')", orderBy: "Name asc")
+                .ContinueWith(res => dataSourceList[nameof(model.RoleIds)] = res.Result),
 
-                applicationService.GetValueTextAsync<SetupParam>("DEPARTMENT", orderBy: "Name asc")
-                    .ContinueWith(res => dataSourceList[nameof(model.DepartmentId)] = res.Result),
+            applicationService.GetValueTextAsync<SetupParam>("DEPARTMENT", orderBy: "Name asc")
+                .ContinueWith(res => dataSourceList[nameof(model.DepartmentId)] = res.Result),
 
-                applicationService.GetValueTextAsync<SetupParam>("DESIGNATION", orderBy: "Name asc")
-                    .ContinueWith(res => dataSourceList[nameof(model.DesignationId)] = res.Result)
-            );
-        }
-        catch (Exception ex)
-        {
-            notificationService.ShowError(ex.Message);
-        }
+            applicationService.GetValueTextAsync<SetupParam>("DESIGNATION", orderBy: "Name asc")
+                .ContinueWith(res => dataSourceList[nameof(model.DesignationId)] = res.Result)
+        );
 
         StateHasChanged();
     }
