@@ -16,7 +16,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Account;
 /// current session instead of redirecting.
 /// </summary>
 [Route("/logincopy")]
-public class Login___Copy : ComponentBase
+public class LoginCopy : ComponentBase
 {
 
     [Inject] private NotificationService notificationService { set; get; } = null!;
