@@ -19,8 +19,8 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup
                 // The header gets a back button to the root because BackUrl is non-empty. No add
                 // button appears, since neither InputModal nor OnAddNewClick is given.
                 __builder2.OpenComponent<RailwayCautionAlertApp.UI.Pages.Shared.BreadCrum>(2);
-                __builder2.AddComponentParameter(3, "Title", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(pageTitle));
-                __builder2.AddComponentParameter(4, "BackUrl", (object)"/");
+                __builder2.AddComponentParameter(3, "Title", pageTitle);
+                __builder2.AddComponentParameter(4, "BackUrl", "/");
                 __builder2.AddAttribute(5, "LeftSection", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     // This empty block only reserves vertical space beside the title.
                     __builder3.AddMarkupContent(6, "<div class=\"fs-80 pt-1\" b-kk56fjzcjy></div>");

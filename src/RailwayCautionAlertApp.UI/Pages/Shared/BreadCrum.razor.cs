@@ -75,7 +75,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Shared
                 __builder.AddAttribute(13, "class", "btn btn-light me-2");
                 // The click handler wraps clickBack with this component as the receiver, so the
                 // component re-renders after the click.
-                __builder.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (System.Action)clickBack));
+                __builder.AddAttribute(14, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, clickBack));
                 __builder.AddAttribute(15, "b-12q82wpwmh");
                 __builder.AddMarkupContent(16, "<i class=\"fa-solid fa-angle-left mx-2 text-app\" b-12q82wpwmh></i>");
                 __builder.CloseElement();
@@ -118,7 +118,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Shared
             {
                 __builder.OpenElement(35, "button");
                 __builder.AddAttribute(36, "class", "btn btn-outline-app mt-2");
-                __builder.AddAttribute(37, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (System.Action)OnAddNew));
+                __builder.AddAttribute(37, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnAddNew));
                 __builder.AddAttribute(38, "data-bs-toggle", "modal");
                 __builder.AddAttribute(39, "data-bs-target", "#" + InputModal);
                 __builder.AddAttribute(40, "b-12q82wpwmh");
@@ -136,7 +136,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Shared
             {
                 __builder.OpenElement(46, "button");
                 __builder.AddAttribute(47, "class", "btn btn-outline-app mt-2");
-                __builder.AddAttribute(48, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, (System.Action)OnAddNew));
+                __builder.AddAttribute(48, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, OnAddNew));
                 __builder.AddAttribute(49, "b-12q82wpwmh");
                 __builder.OpenElement(50, "i");
                 __builder.AddAttribute(51, "class", "fa-solid fa-plus " + (AddNewCaption.Length > 0 ? "me-2" : ""));

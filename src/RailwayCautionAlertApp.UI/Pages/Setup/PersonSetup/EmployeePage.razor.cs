@@ -157,7 +157,7 @@ public class EmployeePage : SnkFormBase<ViewPersonParam, EmployeeModel>
         builder.OpenElement(5, "div");
         builder.AddAttribute(6, "class", "py-3");
         builder.OpenComponent<SnkGrid>(7);
-        builder.AddAttribute(8, "DataSource", (List<object>)dataSource);
+        builder.AddAttribute(8, "DataSource", dataSource);
         builder.AddAttribute(9, "GridParam", gridParam);
         builder.AddAttribute(10, "TotalRecord", totalRecords);
         builder.AddAttribute(11, "OnBindParamChange", EventCallback.Factory.Create<BindDataParam>(this, OnGridParamChange));

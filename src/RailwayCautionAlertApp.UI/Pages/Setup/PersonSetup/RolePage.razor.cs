@@ -58,7 +58,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.PersonSetup
             builder.OpenElement(12, "div");
             builder.AddAttribute(13, "class", "py-3");
             builder.OpenComponent<SnkGrid>(14);
-            builder.AddComponentParameter(15, "DataSource", (List<object>)dataSource);
+            builder.AddComponentParameter(15, "DataSource", dataSource);
             builder.AddComponentParameter(16, "GridParam", gridParam);
             builder.AddComponentParameter(17, "TotalRecord", totalRecords);
             builder.AddComponentParameter(18, "OnBindParamChange", EventCallback.Factory.Create<BindDataParam>(this, OnGridParamChange));
