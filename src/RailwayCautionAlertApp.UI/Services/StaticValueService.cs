@@ -10,7 +10,7 @@ public static class StaticValueService
     public static int GetParamTypeId(this string ParamCode)
     {
         // An unknown code yields 0, not an exception, so callers must treat 0 as not found.
-        return StaticValueService.ParamTypeList.Find(x => x.Code == ParamCode)?.Id ?? new();
+        return StaticValueService.ParamTypeList.Find(x => x.Code == ParamCode)?.Id ?? 0;
     }
 
     public static List<ParamType> ParamTypeList = new();

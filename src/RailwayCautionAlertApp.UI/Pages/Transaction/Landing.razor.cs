@@ -99,7 +99,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Transaction
                         PageSize = 1,
                         JoinInfo = joininfo
                     }, true);
-                    (checkResult.Result)?.SetAdditionalData();
+                    checkResult.Result?.SetAdditionalData();
                     item = checkResult.Result?.FirstOrDefault();
                 }
 

@@ -33,13 +33,11 @@ public partial class GlobalSetupPage : SnkFormBase<ViewSetupParam, GlobalSetupMo
         pageTitle = paramtype.Name;
         gridParam.PageSize = 10;
 
-        var data = new SnkFormData
+        return new SnkFormData
         {
             GridApi = "api/setupparam/grid",
             SaveApi = "api/setupparam/save",
         };
-
-        return data;
     }
 
     protected override BindDataParam PrepareGridParam()

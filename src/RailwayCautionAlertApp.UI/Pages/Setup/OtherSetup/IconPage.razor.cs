@@ -49,9 +49,9 @@ public partial class IconPage : SnkFormBase<ViewSetupParam, IconModel> {
 
     protected override void PrepareModelForSave()
     {
-        model!.ParamTypeId = paramTypeId;
-        model!.Code = model!.Code.Trim();
-        model!.Name = model!.Name.Trim();
+        model.ParamTypeId = paramTypeId;
+        model.Code = model.Code.Trim();
+        model.Name = model.Name.Trim();
     }
 
     private async void BindControls()
@@ -59,8 +59,7 @@ public partial class IconPage : SnkFormBase<ViewSetupParam, IconModel> {
         dataSourceList = new Dictionary<string, List<ValueText>> {
             { "SignboardTypeId", new List<ValueText>() }
         };
-        var sourceList = dataSourceList;
-        sourceList["SignboardTypeId"] = await applicationService.GetValueTextAsync<BasicParam>("SIGNBOARDTYPE", "", false, "Name asc");
+        dataSourceList["SignboardTypeId"] = await applicationService.GetValueTextAsync<BasicParam>("SIGNBOARDTYPE", "", false, "Name asc");
         StateHasChanged();
     }
 }

@@ -49,8 +49,7 @@ public partial class ImportMast : SnkFormBase<MastImportModel, MastImportModel>
                 "StationId", new List<SnkNetBlazor.Models.ValueText>()
             },
         };
-        var sources = dataSourceList;
-        sources["StationId"] = await applicationService.GetValueTextAsync<SetupParam>("STATION","",false,"Name asc");
+        dataSourceList["StationId"] = await applicationService.GetValueTextAsync<SetupParam>("STATION","",false,"Name asc");
         // Stations arrive after rendering has started, so the component must be asked to render
         // again.
         StateHasChanged();

@@ -28,8 +28,7 @@ namespace RailwayCautionAlertApp.UI.Pages.Setup.OtherSetup
             paramTypeId = type.Id;
             pageTitle = type.Name;
             BindControls();
-            var frmOpt = new SnkFormData() { GridApi = "api/transactionparam/grid", SaveApi = "api/transactionparam/save" };
-            return frmOpt;
+            return new SnkFormData() { GridApi = "api/transactionparam/grid", SaveApi = "api/transactionparam/save" };
         }
 
         protected override BindDataParam PrepareGridParam()
