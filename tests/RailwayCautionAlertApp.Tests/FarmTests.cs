@@ -1,4 +1,4 @@
-// Farm registration with an OTP (issue 10), signed out.
+// Farm registration with an OTP, signed out.
 using RailwayCautionAlertApp.Server;
 using RailwayCautionAlertApp.Web;
 

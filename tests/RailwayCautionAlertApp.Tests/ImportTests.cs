@@ -1,4 +1,4 @@
-// CSV imports of signals, OHE masts and speed alerts (issue 8), signed in as the administrator.
+// CSV imports of signals, OHE masts and speed alerts, signed in as the administrator.
 namespace RailwayCautionAlertApp.Tests;
 
 public class ImportTests : PageTest

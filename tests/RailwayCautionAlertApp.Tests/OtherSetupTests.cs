@@ -1,4 +1,4 @@
-// Routes, OHE masts, signboard icons, signals and speed alerts (issue 7), signed in as the administrator.
+// Routes, OHE masts, signboard icons, signals and speed alerts, signed in as the administrator.
 using System.Text.Json.Nodes;
 
 namespace RailwayCautionAlertApp.Tests;

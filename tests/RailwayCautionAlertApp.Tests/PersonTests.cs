@@ -1,4 +1,4 @@
-// Customers, employees and roles (issue 9), signed in as the administrator.
+// Customers, employees and roles, signed in as the administrator.
 using System.Text.Json.Nodes;
 using SnkNetBlazor.Services;
 
